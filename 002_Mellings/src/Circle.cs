@@ -1,0 +1,99 @@
+using System;
+using System.Drawing;
+using System.Collections;
+ 
+ 
+namespace Mellings
+{
+	public struct Circle
+	{
+		private Point center;
+		private int radius;
+		private Point[] circlePoints;
+		
+		public Circle(Point center, int radius)
+		{
+			this.center = center;
+			this.radius = radius;
+			this.circlePoints = new Point[0];
+			
+			CreatePoints();
+		}
+		
+		private void CreatePoints()
+		{
+			ArrayList pointHolder = new ArrayList();
+			
+			Rectangle bRect = BoundingRect;
+			for (int i = bRect.Left; i < bRect.Right; i++)
+			{
+				for (int j = bRect.Top; j < bRect.Bottom; j++)
+				{
+					Point t = new Point(i,j);
+					if (this.Contains(t))
+						pointHolder.Add(new Point(i,j));
+				}
+			}
+			
+			circlePoints = (Point[])((Point[])pointHolder.ToArray(typeof(Point))).Clone();
+		}
+		
+		public Point Center
+		{
+			get
+			{
+				return center;
+			}
+		}
+		
+		public int Radius
+		{
+			get
+			{
+				return radius;
+			}
+			set
+			{
+				radius = value;
+			}
+		}
+		
+		public Rectangle BoundingRect
+		{
+			get
+			{
+				return new Rectangle(center.X-radius,center.Y-radius,radius*2,radius*2);
+			}
+		}
+			
+		public bool Contains(Point p)
+		{
+			if (Math.Sqrt(Math.Pow(p.X-center.X,2) + Math.Pow(p.Y-center.Y,2)) <= this.radius)
+			{
+				return true;
+			}
+			
+			return false;
+		}
+		
+		public Point[] Points
+		{
+			get 
+			{
+				return (Point[])circlePoints.Clone();
+			}
+		}
+		
+		public Point[] IntersectPoints(Rectangle r)
+		{
+			ArrayList temp = new ArrayList();
+			
+			foreach (Point p in circlePoints)
+				if (r.Contains(p))
+					temp.Add(p);
+
+			return ((Point[])temp.ToArray(typeof(Point)));
+		}
+		
+	}
+}
