@@ -20,6 +20,24 @@ namespace Mellings
 			CreatePoints();
 		}
 		
+		/// <summary>
+		/// The circle through the corners of a rectangle.
+		/// </summary>
+		public Circle(Rectangle r) : this(new Point(r.X + r.Width/2, r.Y + r.Height/2), (int)Math.Ceiling(Math.Sqrt(r.Width*r.Width + r.Height*r.Height)/2))
+		{
+		}
+		
+		/// <summary>
+		/// The points made relative to the corner of r.
+		/// </summary>
+		public Point[] MakeLocal(Point[] points, Rectangle r)
+		{
+			Point[] local = new Point[points.Length];
+			for (int i = 0; i < points.Length; i++)
+				local[i] = new Point(points[i].X - r.X, points[i].Y - r.Y);
+			return local;
+		}
+		
 		private void CreatePoints()
 		{
 			ArrayList pointHolder = new ArrayList();

@@ -68,6 +68,14 @@ namespace Mellings{
 		#region Methods
 
 		private void parent_KeyDown(object sender, KeyEventArgs e) {
+			this.keysDown[e.KeyCode] = true;
+			if (e.KeyCode == Keys.K) {
+				this.kDown = true;
+			} else if (e.KeyCode == Keys.M) {
+				this.levelHandler.ShowCollisionMap = true;
+			} else if (e.KeyCode == Keys.F) {
+				this.fDown = true;
+			}
 			if (e.KeyCode == Keys.P) {
 				this.levelHandler.Paused = !this.levelHandler.Paused;
 			}
@@ -98,6 +106,7 @@ namespace Mellings{
 		}
 
 		private void parent_KeyUp(object sender, KeyEventArgs e) {
+			this.keysDown[e.KeyCode] = false;
 			if (e.KeyCode == Keys.K) {
 				this.kDown = false;
 			} else if (e.KeyCode == Keys.M) {
@@ -140,7 +149,7 @@ namespace Mellings{
 						desMelling.Die(DeathBy.Undefined);
 						return;
 					} else if (desMelling != null) {
-						if (desMelling.Type != MellingType.Climber) {
+						if (desMelling.Type != LemmingType.Climber) {
 							desMelling.Die(DeathBy.ToWalker);
 							return;
 						}

@@ -15,6 +15,16 @@ namespace Mellings{
 		Device device;
 		Form1 parent;
 
+		public LemCursor(Form1 parent, Device device) {
+			this.parent = parent;
+			this.device = device;
+			this.size = new Size(32, 32);
+			this.notOverMelling = new UnanimatedSprite(SpriteTexture.FilePath + "cursor.tga", device, size, new Transform());
+			this.overMelling = new UnanimatedSprite(SpriteTexture.FilePath + "cursorA.tga", device, size, new Transform());
+			this.cursors = new ArrayList(new GraphicSprite[] { this.notOverMelling, this.overMelling });
+			this.currentCursor = this.notOverMelling;
+			parent.MouseMove += new MouseEventHandler(this.parent_MouseMove);
+		}
 		#region Methods
 		public void SetCursorController(ICursorController controller) {
 			this.controller = controller;

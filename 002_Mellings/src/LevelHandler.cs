@@ -253,6 +253,9 @@ namespace Mellings
 			InitializeGraphics();
 
 			state = GameState.Intro;
+			System.Timers.Timer intro = new System.Timers.Timer(level.IntroDuration);
+			intro.Elapsed += new System.Timers.ElapsedEventHandler(t_Elapsed);
+			intro.Start();
 
 
 			Transform t = ModelManager.Singleton.WorldTransform;
@@ -500,6 +503,27 @@ namespace Mellings
 		#endregion
 
 		#region Construction and Initializing
+		/// <summary>
+		/// Reads the level list and passwords and sets up input; NextLevel() opens the first level.
+		/// </summary>
+		public LevelHandler(Microsoft.DirectX.Direct3D.Device device, Form1 parent)
+		{
+			this.device = device;
+			this.parent = parent;
+			r = new Random();
+			RenderArea = new Size(parent.ScreenSize.Width, parent.ScreenSize.Height - 100);
+			renderRect = new System.Drawing.Rectangle(new Point(0, 0), RenderArea);
+			menuRect = new System.Drawing.Rectangle(0, RenderArea.Height, RenderArea.Width, parent.ScreenSize.Height - RenderArea.Height);
+			ReadLevelList();
+			passwordList = new ArrayList(File.ReadAllLines(SpriteTexture.FilePath + "passwords.txt"));
+			passwords = new Hashtable();
+			for(int i = 0; i < passwordList.Count; i++)
+				passwords[passwordList[i]] = i;
+			InitializeFonts();
+			input = new InputHandler(parent, this);
+			CreateCursor();
+			currentLevel = -1;
+		}
 		void InitializeFonts()
 		{
 			System.Drawing.Font f = new System.Drawing.Font("Arial", 30, FontStyle.Bold);
@@ -603,6 +627,7 @@ namespace Mellings
 							Particle p = new Particle(8000, level.LevelWidth/2f, -10, level.LevelWidth/2f, 0, 0f,0,-75,-125, Particle.Gradient(Color.SkyBlue, Color.Blue, 30),0,device);
 							p.Recycle();
 						}
+						Utility.Timer(DirectXTimer.Start);	//the intro is not play time
 						dropper.Start();
 						break;
 					case GameState.EndStats:

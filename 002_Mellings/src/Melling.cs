@@ -174,6 +174,48 @@ namespace Mellings
 		}
 
 		/// <summary>
+		/// Fills the collision points (offsets from Location within CollisionSize) and the managers.
+		/// </summary>
+		private void Initialize()
+		{
+			mm = ModelManager.Singleton;
+			cd = CollisionDetector.Singleton;
+			int w = collisionSize.Width, h = collisionSize.Height, mid = w / 2;
+			bottomMiddle = new Point[] { new Point( mid, h - 1 ) };
+			middleColumn = new Point[h];
+			middleColumnGroup = new Point[h * 3];
+			semiMiddleColumn = new Point[h / 2];
+			rightPoints = new Point[h];
+			leftPoints = new Point[h];
+			for( int y = 0; y < h; y++ )
+			{
+				middleColumn[y] = new Point( mid, y );
+				for( int i = 0; i < 3; i++ )
+				{
+					middleColumnGroup[y * 3 + i] = new Point( mid - 1 + i, y );
+				}
+				if( y < h / 2 )
+				{
+					semiMiddleColumn[y] = new Point( mid, h / 2 + y );
+				}
+				rightPoints[y] = new Point( w - 1, y );
+				leftPoints[y] = new Point( 0, y );
+			}
+			semiMiddleRow = new Point[w / 2];
+			bottomPoints = new Point[w];
+			topPoints = new Point[w];
+			for( int x = 0; x < w; x++ )
+			{
+				if( x < w / 2 )
+				{
+					semiMiddleRow[x] = new Point( w / 4 + x, h - 1 );
+				}
+				bottomPoints[x] = new Point( x, h - 1 );
+				topPoints[x] = new Point( x, 0 );
+			}
+		}
+
+		/// <summary>
 		/// Validates sprite information.
 		/// </summary>
 		private void ValidateParameters()

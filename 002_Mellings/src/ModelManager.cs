@@ -5,7 +5,7 @@ using System.Collections;
 using System.Drawing;
 using System.Threading;
 using Microsoft.DirectX.Direct3D;
-using LevelParse;
+using LevelParser;
 
 namespace Mellings
 {

@@ -41,6 +41,27 @@ namespace Mellings
 		static int height = 20;
 		static Rectangle pwPromptRect = new Rectangle(50+width+20,210 - 25+100+8, 100, 100);
 		
+		public SplashScreen(Form1 parent, Device device, LevelHandler levelHandler)
+		{
+			this.parent = parent;
+			this.device = device;
+			this.levelHandler = levelHandler;
+			enteredPassword = "";
+			startRect = new Rectangle(50, 185, width, height);
+			creditsRect = new Rectangle(50, 235, width, height);
+			pwRect = new Rectangle(50, 285, width, height);
+			quitRect = new Rectangle(50, 335, width, height);
+			splashBackground = new UnanimatedSprite(SpriteTexture.FilePath + "splash.tga", device, new Size(800, 600), new Transform());
+			creditsFont = new Microsoft.DirectX.Direct3D.Font(device, new System.Drawing.Font("Arial", 14));
+			pwFont = new Microsoft.DirectX.Direct3D.Font(device, new System.Drawing.Font("Arial", 12, FontStyle.Bold));
+			cursor = new LemCursor(parent, device);
+			mouseDown = new MouseEventHandler(parent_MouseDown);
+			mouseMove = new MouseEventHandler(parent_MouseMove);
+			parent.MouseDown += mouseDown;
+			parent.MouseMove += mouseMove;
+			parent.KeyDown += new KeyEventHandler(parent_KeyDown);
+		}
+
 		public void Update()
 		{
 			device.BeginScene();

@@ -28,6 +28,9 @@ namespace Mellings{
 			this.X = transX;
 			this.Y = transY;
 		}
+		public static implicit operator Vector3(Transform t) {
+			return new Vector3(t.X, t.Y, 0);
+		}
 		#region Properties
 
 		public float MinX {
