@@ -10,6 +10,7 @@ namespace Mellings
 	{
 		int lemmingsLeft;
 		Device device;
+		ModelManager mm = ModelManager.Singleton;
 		Point dropPoint;
 		bool started = false;
 		System.Timers.Timer timer = new System.Timers.Timer(1500);
@@ -19,9 +20,9 @@ namespace Mellings
 			lemmingsLeft = count;
 			this.device = device;
 			dropPoint = new Point(location.X + (size.Width - 32) / 2, location.Y + size.Height - 39);
-			UnanimatedSprite hatch = new UnanimatedSprite(texture, device, size, ModelManager.Singleton.WorldTransform);
+			UnanimatedSprite hatch = new UnanimatedSprite(texture, device, size, mm.WorldTransform);
 			hatch.PointLocationNoEvent = location;
-			ModelManager.Singleton.AddSprites(false, hatch);
+			mm.AddSprites(false, hatch);
 			timer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);
 		}
 
@@ -56,7 +57,7 @@ namespace Mellings
 				return;
 			}
 			lemmingsLeft--;
-			ModelManager.Singleton.CreateWalker(device, dropPoint);
+			mm.CreateWalker(device, dropPoint);
 		}
 	}
 }

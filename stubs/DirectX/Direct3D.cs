@@ -127,6 +127,7 @@ namespace Microsoft.DirectX.Direct3D
 		Bitmap backBuffer;
 		Graphics graphics;
 		VertexBuffer streamSource;
+		System.Diagnostics.Stopwatch retrace = System.Diagnostics.Stopwatch.StartNew();
 
 		public Device(int adapter, DeviceType deviceType, Control renderWindow, CreateFlags behaviorFlags, params PresentParameters[] presentationParameters)
 		{
@@ -193,6 +194,13 @@ namespace Microsoft.DirectX.Direct3D
 				window.CompositingMode = CompositingMode.SourceCopy;
 				window.DrawImageUnscaled(backBuffer, 0, 0);
 			}
+			// waits for the next 60 Hz retrace, as the default presentation interval does
+			int wait = 1000 / 60 - (int)retrace.ElapsedMilliseconds;
+			if (wait > 0)
+			{
+				System.Threading.Thread.Sleep(wait);
+			}
+			retrace.Restart();
 		}
 
 		public void SetStreamSource(int streamNumber, VertexBuffer streamData, int offsetInBytes)

@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 
 namespace Microsoft.DirectX.Direct3D
 {
@@ -66,7 +67,23 @@ namespace Microsoft.DirectX.Direct3D
 			Graphics graphics = device.BackBufferGraphics;
 			graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
 			graphics.PixelOffsetMode = PixelOffsetMode.Half;
-			graphics.DrawImage(texture.Bitmap, dest, src, GraphicsUnit.Pixel);
+			Bitmap bitmap = texture.Bitmap;
+			if (src.Size == dest.Size)
+			{
+				graphics.DrawImage(bitmap, dest, src, GraphicsUnit.Pixel);
+			}
+			else if (src.Size == bitmap.Size)
+			{
+				graphics.DrawImage(bitmap, dest);
+			}
+			else
+			{
+				// Mono's System.Drawing scales a part of an image smoothly whatever the InterpolationMode, so cut it out first.
+				using (Bitmap part = bitmap.Clone(src, PixelFormat.Format32bppArgb))
+				{
+					graphics.DrawImage(part, dest);
+				}
+			}
 		}
 	}
 

@@ -1,0 +1,71 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Mellings;
+using Xunit;
+
+public class PlayTests
+{
+	// the test levels' menu bar: the digger button, then the stopper button
+	const int DigX = 30, StopX = 90, ButtonY = 550;
+
+	[Fact]
+	public void ADroppedWalkerReachesTheExitAndTheWinLeadsToTheNextLevel()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("exit.ini");
+		form.Key(Keys.Q);
+		Assert.Equal(GameState.MidLevel, game.State);
+		Assert.True(form.FramesUntil(() => game.State == GameState.EndStats, 20));
+		form.Key(Keys.Q);
+		Assert.Equal(GameState.Conclusion, game.State);
+		form.Frame();
+		form.Click(400, 300);
+		Assert.Equal(GameState.Intro, game.State);
+		Assert.EndsWith("level2.wav", game.SoundPath);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockWhichRunsOutIntoALossThatRestartsTheLevel()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("clock.ini");
+		form.Key(Keys.Q);
+		form.Key(Keys.P);
+		Assert.False(form.FramesUntil(() => game.State != GameState.MidLevel, 1.5));
+		form.Key(Keys.P);
+		Assert.True(form.FramesUntil(() => game.State == GameState.EndStats, 5));
+		form.Key(Keys.Q);
+		Assert.Equal(GameState.Intro, game.State);
+		Assert.EndsWith("level1.wav", game.SoundPath);
+	}
+
+	[Fact]
+	public void ASkillIsGivenUntilNoneIsLeftAndRightClickMakesAWalker()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("exit.ini");
+		form.Key(Keys.Q);
+		Melling first = form.Walker(500, 371), second = form.Walker(600, 371);
+		form.Click(DigX, ButtonY);
+		form.Click(first.Center.X, first.Center.Y);
+		form.Frame();
+		Assert.Equal(LemmingType.Digger, ModelManager.Singleton.GetMellingAtPoint(first.Center).Type);
+		form.Click(second.Center.X, second.Center.Y);
+		Assert.Equal(LemmingType.Walker, ModelManager.Singleton.GetMellingAtPoint(second.Center).Type);
+		form.Click(first.Center.X, first.Center.Y, MouseButtons.Right);
+		Assert.Equal(LemmingType.Walker, ModelManager.Singleton.GetMellingAtPoint(first.Center).Type);
+	}
+
+	[Fact]
+	public void AStopperTurnsAWalker()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("exit.ini");
+		form.Key(Keys.Q);
+		Melling walker = form.Walker(600, 371), stopper = form.Walker(700, 371);
+		form.Click(StopX, ButtonY);
+		form.Click(stopper.Center.X, stopper.Center.Y);
+		Assert.True(form.FramesUntil(() => walker.MoveDirX == MoveDirection.Left, 10));
+		Assert.InRange(walker.Location.X, 630, 700);
+	}
+}
