@@ -56,8 +56,8 @@ namespace Mellings
 				timer.Stop();
 				return;
 			}
-			lemmingsLeft--;
 			mm.CreateWalker(device, dropPoint);
+			lemmingsLeft--;
 		}
 	}
 }
