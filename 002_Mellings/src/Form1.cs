@@ -45,8 +45,13 @@ namespace Mellings
 			get{return ClientSize;}
 		}
 
+		/// <summary>
+		/// Draws a frame and asks for the next, unless a modal box has the window disabled.
+		/// </summary>
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			if(!Enabled)
+				return;
 			mainMenu.Update();
 			SoundManager.Update();
 			base.OnPaint(e);

@@ -221,8 +221,8 @@ namespace Mellings
 			}
 			catch
 			{
-				parent.Close();
 				System.Windows.Forms.MessageBox.Show("You Win!");
+				parent.Close();
 			}
 		}
 		public void RestartLevel()
