@@ -5,8 +5,8 @@ using Xunit;
 
 public class PlayTests
 {
-	// the test levels' menu bar: the digger button, then the stopper button
-	const int DigX = 30, StopX = 90, ButtonY = 550;
+	// the test levels' menu bar: the bomb, digger and stopper buttons
+	const int BombX = 30, DigX = 90, StopX = 150, ButtonY = 550;
 
 	[Fact]
 	public void ADroppedWalkerReachesTheExitAndTheWinLeadsToTheNextLevel()
@@ -54,6 +54,26 @@ public class PlayTests
 		Assert.Equal(LemmingType.Walker, ModelManager.Singleton.GetMellingAtPoint(second.Center).Type);
 		form.Click(first.Center.X, first.Center.Y, MouseButtons.Right);
 		Assert.Equal(LemmingType.Walker, ModelManager.Singleton.GetMellingAtPoint(first.Center).Type);
+	}
+
+	[Fact]
+	public void ABombCountsDownUntilNoneIsLeftAndBlowsAHole()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("exit.ini");
+		form.Key(Keys.Q);
+		Melling first = form.Walker(500, 371), second = form.Walker(600, 371);
+		form.Click(BombX, ButtonY);
+		form.Click(first.Center.X, first.Center.Y);
+		form.Click(second.Center.X, second.Center.Y);
+		Assert.True(first.IsExploding);
+		Assert.False(second.IsExploding);
+		for (int i = 0; i < 120; i++)
+			first.Update(0.05f);
+		Assert.Null(ModelManager.Singleton.GetMellingAtPoint(first.Center));
+		Point feet = new Point(first.Center.X, first.Rectangle.Bottom + 2);
+		Assert.Equal(CollisionValue.AllowAll, CollisionDetector.Singleton[feet.X, feet.Y]);
+		Assert.Equal(CollisionValue.AllowNone, CollisionDetector.Singleton[feet.X, feet.Y + 20]);
 	}
 
 	[Fact]
