@@ -34,8 +34,11 @@ namespace Mellings
 			for (int i = 0; i < n; i++)
 			{
 				Point p = new Point(collisionPoint.X + i * step, feet);
-				if (Solid(p, dir) && Top(p, dir) < standPoint.Y)
-					standPoint = new Point(p.X, Top(p, dir));
+				if (!Solid(p, dir))
+					continue;
+				int top = Top(p, dir);
+				if (top < standPoint.Y)
+					standPoint = new Point(p.X, top);
 			}
 		}
 

@@ -43,7 +43,7 @@ public class PlayTests
 	public void ASkillIsGivenUntilNoneIsLeftAndRightClickMakesAWalker()
 	{
 		TestForm form = new TestForm();
-		LevelHandler game = form.Start("exit.ini");
+		form.Start("exit.ini");
 		form.Key(Keys.Q);
 		Melling first = form.Walker(500, 371), second = form.Walker(600, 371);
 		form.Click(DigX, ButtonY);
@@ -60,7 +60,7 @@ public class PlayTests
 	public void ABombCountsDownUntilNoneIsLeftAndBlowsAHole()
 	{
 		TestForm form = new TestForm();
-		LevelHandler game = form.Start("exit.ini");
+		form.Start("exit.ini");
 		form.Key(Keys.Q);
 		Melling first = form.Walker(500, 371), second = form.Walker(600, 371);
 		form.Click(BombX, ButtonY);
@@ -80,7 +80,7 @@ public class PlayTests
 	public void AStopperTurnsAWalker()
 	{
 		TestForm form = new TestForm();
-		LevelHandler game = form.Start("exit.ini");
+		form.Start("exit.ini");
 		form.Key(Keys.Q);
 		Melling walker = form.Walker(600, 371), stopper = form.Walker(700, 371);
 		form.Click(StopX, ButtonY);
