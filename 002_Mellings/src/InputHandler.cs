@@ -122,7 +122,7 @@ namespace Mellings{
 			}
 			ModelManager man = ModelManager.Singleton;
 			if (this.fDown) {
-				Melling des = man.GetMellingAtPoint(new Point(e.X, e.Y));
+				Melling des = man.GetMellingAtPoint(new Point(e.X - (int)man.WorldTransform.X, e.Y - (int)man.WorldTransform.Y));
 				if (des != null) {
 					if (des is Walker) {
 						Walker w = (Walker)des;

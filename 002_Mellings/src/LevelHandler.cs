@@ -202,6 +202,11 @@ namespace Mellings
 		{
 			//switch the level
 			System.Timers.Timer t = (System.Timers.Timer)sender;
+			if(state != GameState.Intro)
+			{
+				t.Dispose();	//the intro already ended
+				return;
+			}
 			State = GameState.MidLevel;
 
 			t.Stop();
@@ -221,6 +226,7 @@ namespace Mellings
 			}
 			catch
 			{
+				currentLevel--;	//no level after the last: its screen stays, and repaints under the box draw it
 				System.Windows.Forms.MessageBox.Show("You Win!");
 				parent.Close();
 			}
@@ -599,6 +605,7 @@ namespace Mellings
 		protected virtual void OnUnpause(EventArgs e)
 		{
 			dropper.Unpause();
+			Utility.Timer(DirectXTimer.Start);	//the pause is not play time
 			if(Unpause != null)
 				Unpause(this, e);
 		}
@@ -663,8 +670,8 @@ namespace Mellings
 		{
 			if(IsPasswordValid(pw))
 			{
-				currentLevel = (int)passwords[pw] + 1;
-				BeginLevel(new LevelParser.MellingLevel(levelList[currentLevel]));
+				currentLevel = (int)passwords[pw];
+				NextLevel();
 			}
 		}
 

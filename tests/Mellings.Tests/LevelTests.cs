@@ -21,6 +21,16 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheIntroTimerLeavesTheSplashScreenOpenedDuringTheIntro()
+	{
+		TestForm form = new TestForm();
+		LevelHandler game = form.Start("intro.ini");
+		form.Key(Keys.Escape);
+		System.Threading.Thread.Sleep(1000);
+		Assert.Equal(GameState.SplashScreen, game.State);
+	}
+
+	[Fact]
 	public void TheSecondMenuItemStartsNothing()
 	{
 		TestForm form = new TestForm();

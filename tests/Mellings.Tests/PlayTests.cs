@@ -77,6 +77,19 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void FAndAClickTraceTheWalkerUnderTheCursorInAScrolledView()
+	{
+		TestForm form = new TestForm();
+		form.Start("exit.ini");
+		form.Key(Keys.Q);
+		Mellings.Walker w = (Mellings.Walker)form.Walker(500, 371);
+		ModelManager.Singleton.WorldTransform.X = -100;
+		form.Key(Keys.F, false);
+		form.Click(w.Center.X - 100, w.Center.Y);
+		Assert.True(w.Trace);
+	}
+
+	[Fact]
 	public void AStopperTurnsAWalker()
 	{
 		TestForm form = new TestForm();

@@ -22,10 +22,11 @@ public class TestForm : Form1
 		Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 	}
 
-	public void Key(Keys k)
+	public void Key(Keys k, bool release = true)
 	{
 		OnKeyDown(new KeyEventArgs(k));
-		OnKeyUp(new KeyEventArgs(k));
+		if (release)
+			OnKeyUp(new KeyEventArgs(k));
 	}
 
 	public void Click(int x, int y, MouseButtons button = MouseButtons.Left)
