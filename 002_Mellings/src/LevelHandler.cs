@@ -185,6 +185,7 @@ namespace Mellings
 		bool showCollisionMap = false;
 
 		LemmingDrop dropper;
+		System.Timers.Timer intro;	//ends the intro that started it
 
 		Microsoft.DirectX.Direct3D.Font gameOverTitleFont;	//for the conclusion screen
 		Microsoft.DirectX.Direct3D.Font gameOverFont;		//for the conclusion screen
@@ -202,7 +203,7 @@ namespace Mellings
 		{
 			//switch the level
 			System.Timers.Timer t = (System.Timers.Timer)sender;
-			if(state != GameState.Intro)
+			if(state != GameState.Intro || t != intro)
 			{
 				t.Dispose();	//the intro already ended
 				return;
@@ -259,7 +260,7 @@ namespace Mellings
 			InitializeGraphics();
 
 			state = GameState.Intro;
-			System.Timers.Timer intro = new System.Timers.Timer(level.IntroDuration);
+			intro = new System.Timers.Timer(level.IntroDuration);
 			intro.Elapsed += new System.Timers.ElapsedEventHandler(t_Elapsed);
 			intro.Start();
 

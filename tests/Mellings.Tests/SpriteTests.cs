@@ -71,16 +71,14 @@ public class SpriteTests
 			w.Update(0.02f);
 		Assert.Equal(DeathBy.Falling, death);
 		ArrayList particles = (ArrayList)TestForm.Field(ModelManager.Singleton, null, "particleEffects");
-		int splashes = 0;
-		for (int i = 0; i < 300; i++)
+		// a frame of the splat each update, as UpdateAll plays it (its frame time is the session's average)
+		SpriteAnimationPlayer player = (SpriteAnimationPlayer)TestForm.Field(ModelManager.Singleton, null, "player");
+		for (int i = 0; i < 20; i++)
 		{
-			ModelManager.Singleton.UpdateAll(null);
+			player.UpdateAnimations(0.07f);
 			ModelManager.Singleton.RenderAll();
-			if (particles.Count > splashes)
-				splashes = particles.Count;
-			System.Threading.Thread.Sleep(5);
 		}
-		Assert.Equal(1, splashes);
+		Assert.Equal(1, particles.Count);
 	}
 
 	[Fact]
