@@ -24,9 +24,9 @@ public class LevelTests
 	public void TheIntroTimerLeavesTheSplashScreenOpenedDuringTheIntro()
 	{
 		TestForm form = new TestForm();
-		LevelHandler game = form.Start("intro.ini");
+		LevelHandler game = form.Start("clock.ini");
 		form.Key(Keys.Escape);
-		System.Threading.Thread.Sleep(1000);
+		System.Threading.Thread.Sleep(1500);
 		Assert.Equal(GameState.SplashScreen, game.State);
 	}
 
