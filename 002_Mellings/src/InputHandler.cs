@@ -121,8 +121,9 @@ namespace Mellings{
 				return;
 			}
 			ModelManager man = ModelManager.Singleton;
+			Point mousePt = new Point(e.X - (int)ModelManager.Singleton.WorldTransform.X, e.Y - (int)ModelManager.Singleton.WorldTransform.Y);
 			if (this.fDown) {
-				Melling des = man.GetMellingAtPoint(new Point(e.X - (int)man.WorldTransform.X, e.Y - (int)man.WorldTransform.Y));
+				Melling des = man.GetMellingAtPoint(mousePt);
 				if (des != null) {
 					if (des is Walker) {
 						Walker w = (Walker)des;
@@ -140,7 +141,6 @@ namespace Mellings{
 			}
 			double ratio = (double)this.parent.ScreenSize.Width / (double)this.parent.ScreenSize.Height;
 			int cursorY = e.Y;
-			Point mousePt = new Point(e.X - (int)ModelManager.Singleton.WorldTransform.X, e.Y - (int)ModelManager.Singleton.WorldTransform.Y);
 			if (this.levelHandler.RenderRect.Contains(new Point(e.X,e.Y))) {
 				bool kPressed = (bool)this.keysDown[Keys.G];
 				if (e.Button == MouseButtons.Right) {
