@@ -41,9 +41,6 @@ namespace Mellings
 						
 						Rectangle intersectRectLocal = new Rectangle(intersectRect.Left-actRect.Left,intersectRect.Top-actRect.Top,intersectRect.Width,intersectRect.Height);
 						
-						Point spriteLocation = sprite.PointLocation;
-						intersectRectLocal = new Rectangle(intersectRectLocal.X - spriteLocation.X,intersectRectLocal.Y - spriteLocation.Y,intersectRectLocal.Width,intersectRectLocal.Height);
-						
 						Point[] collidePoints = circ.Points;
 						foreach (Point p in collidePoints)
 							CollisionDetector.Singleton[p.X,p.Y] = CollisionValue.AllowAll;
@@ -51,7 +48,6 @@ namespace Mellings
 						try
 						{
 							Point[] intersectC = circ.MakeLocal(circ.IntersectPoints(sprite.Rectangle),intersectRect);
-							intersectRectLocal = new Rectangle(intersectRectLocal.X-spriteLocation.X,intersectRectLocal.Y-spriteLocation.Y,intersectRectLocal.Width,intersectRectLocal.Height);
 							sprite.SpriteTexture.MakeTransparent(intersectRectLocal,intersectC);
 						}
 						catch {}

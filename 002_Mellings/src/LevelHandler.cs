@@ -261,6 +261,7 @@ namespace Mellings
 
 			state = GameState.Intro;
 			intro = new System.Timers.Timer(level.IntroDuration);
+			intro.SynchronizingObject = parent;	//ends the intro on the window's thread, between frames
 			intro.Elapsed += new System.Timers.ElapsedEventHandler(t_Elapsed);
 			intro.Start();
 

@@ -60,6 +60,7 @@ namespace Mellings
 		{
 			s.MoveDirX = MoveDirection.None;
 			animations.Add(s);
+			s.ColumnChanged+=new EventHandler(s_ColumnChanged);
 			SortedList list = new SortedList();
 			foreach (AnimationInfo i in info)
 			{
@@ -76,7 +77,6 @@ namespace Mellings
 			foreach(AnimatedSprite s in animations)
 			{
 				s.Render();
-				s.ColumnChanged+=new EventHandler(s_ColumnChanged);
 			}
 		}        
 

@@ -397,7 +397,6 @@ namespace Mellings
 						LocationNoEvent = goodLocation;
 						lastFootFixPos = goodLocation.Y;
 					}
-					isFloating = true;
 				}
 			}
 			else if( MoveDirY == MoveDirection.Up )

@@ -11,6 +11,10 @@ public class LevelTests
 	{
 		TestForm form = new TestForm();
 		form.Key(Keys.Down);
+		form.Frame();
+		// the selector moves toward the second item at its speed, 3 pixels a frame
+		object selector = TestForm.Field(TestForm.Field(form, typeof(Form1), "mainMenu"), null, "selector");
+		Assert.Equal(228, ((AnimatedSprite)TestForm.Field(selector, typeof(Mellings.Handlers.HSprite), "sprite")).PointLocation.Y);
 		form.Key(Keys.Up);
 		form.Key(Keys.Enter);
 		Assert.Equal(GameState.Intro, form.Game.State);
@@ -28,6 +32,18 @@ public class LevelTests
 		form.Key(Keys.Escape);
 		System.Threading.Thread.Sleep(1500);
 		Assert.Equal(GameState.SplashScreen, game.State);
+	}
+
+	[Fact]
+	public void TheIntroTimerStartsPlayOnTheWindowsThread()
+	{
+		TestForm form = new TestForm();
+		Assert.NotEqual(IntPtr.Zero, form.Handle);	// the window that a player's session has
+		LevelHandler game = form.Start("clock.ini");
+		System.Threading.Thread.Sleep(1500);
+		Assert.Equal(GameState.Intro, game.State);
+		Application.DoEvents();
+		Assert.Equal(GameState.MidLevel, game.State);
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Mellings;
+using Microsoft.DirectX;
 using Xunit;
 
 public class PlayTests
@@ -74,6 +75,20 @@ public class PlayTests
 		Point feet = new Point(first.Center.X, first.Rectangle.Bottom + 2);
 		Assert.Equal(CollisionValue.AllowAll, CollisionDetector.Singleton[feet.X, feet.Y]);
 		Assert.Equal(CollisionValue.AllowNone, CollisionDetector.Singleton[feet.X, feet.Y + 20]);
+	}
+
+	[Fact]
+	public void AnExplosionBlowsAHoleInABuildersStair()
+	{
+		TestForm form = new TestForm();
+		form.Start("exit.ini");
+		Melling w = form.Walker(500, 371);
+		// a brick as the builder lays it, beside the melling's middle
+		OneWayObject stair = new OneWayObject(form.Game.Device, SpriteTexture.FilePath + "stair.tga", new Size(14, 7), new Vector2(w.Center.X + 5, w.Center.Y), MoveDirection.Right);
+		UnanimatedSprite brick = (UnanimatedSprite)TestForm.Field(stair, null, "sprite");
+		Assert.True(brick.CollisionMatrix[3, 7]);
+		w.Die(DeathBy.Explosion);
+		Assert.False(brick.CollisionMatrix[3, 7]);
 	}
 
 	[Fact]

@@ -60,6 +60,24 @@ public class SpriteTests
 	}
 
 	[Fact]
+	public void AFloaterFloatsDownEachLedge()
+	{
+		TestForm form = new TestForm();
+		form.Start("exit.ini");
+		// after its first landing it walks off ledges, the last the 10 pixel one at x 400, walking left
+		Melling w = form.Walker(600, 100);
+		w.IsFloater = true;
+		bool floated = false;
+		for (int i = 0; i < 4000 && !(w.MoveDirX == MoveDirection.Left && w.Location.X < 360); i++)
+		{
+			w.Update(0.02f);
+			if (w.MoveDirX == MoveDirection.Left && w.Location.X < 400 && w.Location.Y > 372)
+				floated |= w.MoveSpeedY == 40;
+		}
+		Assert.True(floated);
+	}
+
+	[Fact]
 	public void ALongFallKillsWithTheSplatAndOneSplash()
 	{
 		TestForm form = new TestForm();
@@ -73,12 +91,14 @@ public class SpriteTests
 		ArrayList particles = (ArrayList)TestForm.Field(ModelManager.Singleton, null, "particleEffects");
 		// a frame of the splat each update, as UpdateAll plays it (its frame time is the session's average)
 		SpriteAnimationPlayer player = (SpriteAnimationPlayer)TestForm.Field(ModelManager.Singleton, null, "player");
+		AnimatedSprite splat = (AnimatedSprite)((ArrayList)TestForm.Field(player, null, "animations"))[0];
 		for (int i = 0; i < 20; i++)
 		{
 			player.UpdateAnimations(0.07f);
 			ModelManager.Singleton.RenderAll();
 		}
 		Assert.Equal(1, particles.Count);
+		Assert.Single(((System.Delegate)TestForm.Field(splat, typeof(AnimatedSprite), "ColumnChanged")).GetInvocationList());
 	}
 
 	[Fact]

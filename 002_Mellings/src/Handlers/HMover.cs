@@ -20,14 +20,14 @@ namespace Mellings.Handlers {
 		public override void Update() {
 			base.Update();
 			if (destination.X > this.sprite.PointLocation.X) {
-				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X + Math.Min(5,destination.X-this.sprite.PointLocation.X),this.sprite.PointLocation.Y);
+				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X + Math.Min(speed,destination.X-this.sprite.PointLocation.X),this.sprite.PointLocation.Y);
 			} else if (destination.X < this.sprite.PointLocation.X) {
-				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X - Math.Min(5,this.sprite.PointLocation.X - destination.X), this.sprite.PointLocation.Y);
+				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X - Math.Min(speed,this.sprite.PointLocation.X - destination.X), this.sprite.PointLocation.Y);
 			}
 			if (destination.Y > this.sprite.PointLocation.Y) {
-				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X,this.sprite.PointLocation.Y + Math.Min(5,destination.Y-this.sprite.PointLocation.Y));
+				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X,this.sprite.PointLocation.Y + Math.Min(speed,destination.Y-this.sprite.PointLocation.Y));
 			} else if (destination.Y < this.sprite.PointLocation.Y) {
-				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X, this.sprite.PointLocation.Y - Math.Min(5,this.sprite.PointLocation.Y - destination.Y));
+				this.sprite.PointLocation = new System.Drawing.Point(this.sprite.PointLocation.X, this.sprite.PointLocation.Y - Math.Min(speed,this.sprite.PointLocation.Y - destination.Y));
 			}
 		}
 		#endregion
