@@ -64,8 +64,10 @@ namespace Mellings
 		{
 			System.Drawing.Font f = new System.Drawing.Font("Boulder", 15, FontStyle.Bold);
 			numberFont = new Microsoft.DirectX.Direct3D.Font(device, f);
+			f.Dispose();
 			f = new System.Drawing.Font("Arial", 10, FontStyle.Bold);
 			typeFont = new Microsoft.DirectX.Direct3D.Font(device, f);
+			f.Dispose();
 		}
 
 		public MenuButton(Device device, string tex_file, string tex_fileActive, System.Drawing.Size size, System.Drawing.Point point,

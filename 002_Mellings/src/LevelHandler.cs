@@ -225,7 +225,7 @@ namespace Mellings
 				LevelParser.MellingLevel l = new LevelParser.MellingLevel(levelList[currentLevel]);
 				BeginLevel(l);
 			}
-			catch
+			catch(IndexOutOfRangeException)
 			{
 				currentLevel--;	//no level after the last: its screen stays, and repaints under the box draw it
 				System.Windows.Forms.MessageBox.Show("You Win!");
@@ -536,10 +536,13 @@ namespace Mellings
 		{
 			System.Drawing.Font f = new System.Drawing.Font("Arial", 30, FontStyle.Bold);
 			gameOverTitleFont = new Microsoft.DirectX.Direct3D.Font(device, f);
+			f.Dispose();
 			f = new System.Drawing.Font("Arial", 25);
 			gameOverFont = new Microsoft.DirectX.Direct3D.Font(device, f);
+			f.Dispose();
 			f = new System.Drawing.Font("Arial", 18);
 			introFont = new Microsoft.DirectX.Direct3D.Font(device, f);
+			f.Dispose();
 
 		}
 
@@ -761,6 +764,7 @@ namespace Mellings
 			string path = SpriteTexture.FilePath + "levels.txt";
 			System.IO.StreamReader rstream = new System.IO.StreamReader(path);
 			string list = rstream.ReadToEnd();
+			rstream.Close();
 			levelList = list.Split(',');
 			//hack, but file loading goes straight tot he files subdir
 			for(int i = 0; i < levelList.Length; i++) 

@@ -124,9 +124,10 @@ namespace Mellings
 						current.Restart();
 					}else
 					{
-						if (current.GetDecay() == 0)
+						if (current.GetDecay() == 0 && !current.Dead())
 						{
 							deathCount++;
+							current.Die();
 						}else if (current.GetDecay() == -1)
 						{
 							current.StartDecay(50);

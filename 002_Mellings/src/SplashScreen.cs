@@ -27,6 +27,7 @@ namespace Mellings
 		private UnanimatedSprite splashBackground;
 		private MouseEventHandler mouseMove;
 		private MouseEventHandler mouseDown;
+		private KeyEventHandler keyDown;
 
 		public event EventHandler Start;
 		protected virtual void OnStart(EventArgs e)
@@ -59,7 +60,8 @@ namespace Mellings
 			mouseMove = new MouseEventHandler(parent_MouseMove);
 			parent.MouseDown += mouseDown;
 			parent.MouseMove += mouseMove;
-			parent.KeyDown += new KeyEventHandler(parent_KeyDown);
+			keyDown = new KeyEventHandler(parent_KeyDown);
+			parent.KeyDown += keyDown;
 		}
 
 		public void Update()
@@ -103,6 +105,7 @@ namespace Mellings
 			{
 				parent.MouseMove -= mouseMove;
 			}
+			parent.KeyDown -= keyDown;
 			creditsFont.Dispose();
 			pwFont.Dispose();
 			cursor.Dispose();

@@ -88,7 +88,7 @@ namespace Microsoft.DirectX.Direct3D
 	}
 
 	/// <summary>
-	/// Draws text onto the device's back buffer with a System.Drawing font.
+	/// Draws text onto the device's back buffer with its own copy of a System.Drawing font, which the caller may dispose.
 	/// </summary>
 	public class Font : IDisposable
 	{
@@ -98,7 +98,7 @@ namespace Microsoft.DirectX.Direct3D
 		public Font(Device device, System.Drawing.Font font)
 		{
 			this.device = device;
-			this.font = font;
+			this.font = (System.Drawing.Font)font.Clone();
 		}
 
 		/// <summary>
@@ -160,6 +160,7 @@ namespace Microsoft.DirectX.Direct3D
 
 		public void Dispose()
 		{
+			font.Dispose();
 		}
 	}
 }

@@ -37,6 +37,8 @@ namespace Mellings.Handlers {
 			foreach (Handler h in children) {
 				h.Dispose();
 			}
+			form.KeyDown -= new KeyEventHandler(form_KeyDown);
+			form.MouseDown -= new MouseEventHandler(form_MouseDown);
 		}
 		public Handler Child(string id) {
 			foreach (Handler h in children) {
