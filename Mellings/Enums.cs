@@ -1,7 +1,7 @@
 namespace Mellings
 {
 	/// <summary>
-	/// Directions a sprite moves in; (int)Right == 0.
+	/// Directions a sprite moves in; Right, the first, is a new sprite's X direction.
 	/// </summary>
 	public enum MoveDirection { Right, Left, Up, Down, None, Undefined }
 

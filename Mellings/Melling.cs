@@ -319,7 +319,7 @@ namespace Mellings
 		/// </summary>
 		protected void ReverseMoveDirection()
 		{
-			if( (int)MoveDirX == 0 )
+			if( MoveDirX == MoveDirection.Right )
 			{
 				MoveDirX = MoveDirection.Left;
 			}
@@ -433,7 +433,7 @@ namespace Mellings
 		/// </summary>
 		public void TurnAround()
 		{
-			if( (int)MoveDirX == 0 )
+			if( MoveDirX == MoveDirection.Right )
 			{
 				this.MoveDirX = MoveDirection.Left;
 				FlipTexture();
@@ -488,7 +488,7 @@ namespace Mellings
 		/// </summary>
 		protected override void AdvanceFrame()
 		{
-			if( (int)MoveDirX == 0 || (int)tempDirX == 0 )
+			if( MoveDirX == MoveDirection.Right || tempDirX == MoveDirection.Right )
 			{
 				if( ( Column + 1 ) >= NumberSpritesCol )
 				{

@@ -265,7 +265,7 @@ namespace Mellings
 						{
 							return;
 						}
-						if( (int)MoveDirX == 0 )
+						if( MoveDirX == MoveDirection.Right )
 						{
 							MoveDirX = MoveDirection.Left;
 						}
@@ -297,7 +297,7 @@ namespace Mellings
 		/// </summary>
 		protected override void AdvanceFrame()
 		{
-			if( (int)MoveDirX == 0 || MoveDirX == MoveDirection.None )
+			if( MoveDirX == MoveDirection.Right || MoveDirX == MoveDirection.None )
 			{
 				if( ( Column + 1 ) >= NumberSpritesCol )
 				{
@@ -328,11 +328,11 @@ namespace Mellings
 		{
 			if( MoveDirX != MoveDirection.None )
 			{
-				if( (int)MoveDirX == 0 && e.OldMoveDirection == MoveDirection.Left )
+				if( MoveDirX == MoveDirection.Right && e.OldMoveDirection == MoveDirection.Left )
 				{
 					tex = Walker.Texture;
 				}
-				else if( MoveDirX == MoveDirection.Left && (int)e.OldMoveDirection == 0 )
+				else if( MoveDirX == MoveDirection.Left && e.OldMoveDirection == MoveDirection.Right )
 				{
 					tex = Walker.FlippedTexture;
 				}
