@@ -6,9 +6,9 @@ namespace Mellings
 	public enum MoveDirection { Right, Left, Up, Down, None, Undefined }
 
 	/// <summary>
-	/// How a melling left play; Fall and Falling are one death.
+	/// How a melling left play.
 	/// </summary>
-	public enum DeathBy { Undefined, Falling, Fall = Falling, Offscreen, ToWalker, Explosion, Fire }
+	public enum DeathBy { Undefined, Falling, Offscreen, ToWalker, Explosion, Fire }
 
 	/// <summary>
 	/// The skills; Walker, the first, is no skill.
@@ -28,7 +28,7 @@ namespace Mellings
 	public enum Cursors { Active, Inactive }
 
 	/// <summary>
-	/// Particle effects of an animation step; Blood and Splash are one effect.
+	/// Particle effects of an animation step.
 	/// </summary>
-	public enum ParticleEffects { None, Splash, Blood = Splash }
+	public enum ParticleEffects { None, Splash }
 }

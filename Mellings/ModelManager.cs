@@ -518,12 +518,12 @@ namespace Mellings
 			Melling m = (Melling)sender;
 			RemoveSprites((Melling)sender);
 
-			if(e.DeathBy == DeathBy.Fall)
+			if(e.DeathBy == DeathBy.Falling)
 			{
 				Point splatPoint = m.PointLocation;
 				AnimatedSprite splatter = Walker.CreateSplatter(splatPoint, device);
 				SpriteAnimationPlayer.AnimationInfo[] steps = new SpriteAnimationPlayer.AnimationInfo[2];
-				steps[0] = new SpriteAnimationPlayer.AnimationInfo(6, ParticleEffects.Blood);
+				steps[0] = new SpriteAnimationPlayer.AnimationInfo(6, ParticleEffects.Splash);
 				steps[1] = new SpriteAnimationPlayer.AnimationInfo(7, 0f);
 				player.PlayAnimationAtPoint(splatter, steps);
 			}
