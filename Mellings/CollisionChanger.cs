@@ -65,10 +65,10 @@ namespace Mellings
 					UnanimatedSprite sprite = (UnanimatedSprite)s;
 					if (rect.IntersectsWith(sprite.Rectangle))
 					{
-						Rectangle intersect1 = rect;
-						Rectangle intersect2 = sprite.Rectangle;
+						Rectangle intersectRect = rect;
+						Rectangle actRect = sprite.Rectangle;
 						
-						intersect1.Intersect(intersect2);
+						intersectRect.Intersect(actRect);
 	
 						for (int x = rect.X; x < rect.X + rect.Width; x++)
 						{
@@ -81,8 +81,8 @@ namespace Mellings
 						if (this.DEBUG)
 							Console.WriteLine("ATTEMPTING LOCK");
 						
-						Rectangle matrix = new Rectangle(intersect1.Left-intersect2.Left,intersect1.Top-intersect2.Top,intersect1.Width,intersect1.Height);
-						sprite.SpriteTexture.MakeTransparent(matrix);
+						Rectangle intersectRectLocal = new Rectangle(intersectRect.Left-actRect.Left,intersectRect.Top-actRect.Top,intersectRect.Width,intersectRect.Height);
+						sprite.SpriteTexture.MakeTransparent(intersectRectLocal);
 						if (DEBUG)
 							Console.WriteLine("LOCKED SUCCESSFULLY.");
 					}

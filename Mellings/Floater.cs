@@ -26,7 +26,7 @@ namespace Mellings
 		
 		public Floater(Melling s, SpriteTexture t) : base(s,t)
 		{
-			this.w = 5;
+			this.safeFallHeight = 5;
 		}
 		
 		protected void HandleHorCollDetection(CollisionDetector c, int maxPixelSlope, MovingEventArgs e)
@@ -35,16 +35,16 @@ namespace Mellings
 			{
 				if (c.CheckCollisionHorizontal(this,e.NewLocation))
 				{
-					Point leftPoint;
-					Point rightPoint;
-					c.CheckHorizontalSlope(this, e.NewLocation, 4, MoveDirX, out rightPoint, out leftPoint);
+					Point colPoint;
+					Point lowPoint;
+					c.CheckHorizontalSlope(this, e.NewLocation, 4, MoveDirX, out lowPoint, out colPoint);
 					
-					float newPosDif = e.NewLocation.Y-(leftPoint.Y-RenderSize.Height);
-					Vector2 newNewVector = new Vector2(e.NewLocation.X,rightPoint.Y - RenderSize.Height);
+					float yDiff = e.NewLocation.Y-(colPoint.Y-RenderSize.Height);
+					Vector2 testPos = new Vector2(e.NewLocation.X,lowPoint.Y - RenderSize.Height);
 					
-					bool newCollision = c.CheckCollisionHorizontal(this, newNewVector);
+					bool newCollision = c.CheckCollisionHorizontal(this, testPos);
 						
-					if (newPosDif > maxPixelSlope || (newCollision && newPosDif-500 < maxPixelSlope))
+					if (yDiff > maxPixelSlope || (newCollision && yDiff-500 < maxPixelSlope))
 					{
 						if (MoveDirX == MoveDirection.Right)
 							MoveDirX = MoveDirection.Left;
@@ -53,7 +53,7 @@ namespace Mellings
 						e.Cancel = true;
 					}
 					else
-						e.NewLocation = newNewVector;
+						e.NewLocation = testPos;
 				}
 			}	
 		}
@@ -89,7 +89,7 @@ namespace Mellings
 				{
 					this.Die(DeathBy.Offscreen);
 				}
-				else if (fallHeight > w && !isFloating)
+				else if (fallHeight > safeFallHeight && !isFloating)
 				{
 					this.isFloating = true;
 					this.MoveSpeedY = 40;

@@ -142,10 +142,10 @@ namespace Mellings{
 			double ratio = (double)this.parent.ScreenSize.Width / (double)this.parent.ScreenSize.Height;
 			int cursorY = e.Y;
 			if (this.levelHandler.RenderRect.Contains(new Point(e.X,e.Y))) {
-				bool kPressed = (bool)this.keysDown[Keys.G];
+				bool gPressed = (bool)this.keysDown[Keys.G];
 				if (e.Button == MouseButtons.Right) {
 					Melling desMelling = man.GetMellingAtPoint(mousePt);
-					if (kPressed && desMelling != null) {
+					if (gPressed && desMelling != null) {
 						desMelling.Die(DeathBy.Undefined);
 						return;
 					} else if (desMelling != null) {

@@ -365,7 +365,7 @@ namespace Mellings
 				if( MoveDirY == MoveDirection.Down )
 				{
 					MoveDirY = MoveDirection.None;
-					if( z > w )
+					if( z > safeFallHeight )
 					{
 						OnDeath( new DieEventArgs( DeathBy.Falling ) );
 					}
@@ -998,7 +998,7 @@ namespace Mellings
 		protected float z;
 		System.Timers.Timer exploderTimer = null;
 		private float isOvating = -1;
-		protected float w = 125;
+		protected float safeFallHeight = 125;
 		private bool paused = false;
 		private bool isFallingFar = false;
 		private TempSpriteInfo oldInfo;

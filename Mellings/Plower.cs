@@ -94,8 +94,8 @@ namespace Mellings
 			Point checkedPoint, foundPoint;
 			c.CheckHorizontalSlope(this, e.NewLocation, 3, MoveDirX, out checkedPoint, out foundPoint);
 
-			float degrees = e.NewLocation.Y - (foundPoint.Y - RenderSize.Height);
-			if (degrees > 5)
+			float yDiff = e.NewLocation.Y - (foundPoint.Y - RenderSize.Height);
+			if (yDiff > 5)
 			{
 				if (MoveDirX == MoveDirection.Right)
 				{
@@ -148,8 +148,8 @@ namespace Mellings
 				for (int i=-5;i<8;i++)
 				{
 					foundPoint = c.CheckCollisionHorizontal((Point[])rightPoints.Clone(), Vector2.Add(e.NewLocation, new Vector2(i, 0)), MoveDirX, out checkedPoint);
-					float degrees = e.NewLocation.Y - (checkedPoint.Y- RenderSize.Height);
-					if ( (foundPoint && degrees > 4))
+					float yDiff = e.NewLocation.Y - (checkedPoint.Y- RenderSize.Height);
+					if ( (foundPoint && yDiff > 4))
 					{
 						foundBadSlope = true;
 					}
@@ -173,7 +173,7 @@ namespace Mellings
 				if (MoveDirY == MoveDirection.Down)
 				{
 					MoveDirY = MoveDirection.None;
-					if (fallHeight > w)
+					if (fallHeight > safeFallHeight)
 					{
 						this.OnDeath(new DieEventArgs(DeathBy.Falling));
 					}else

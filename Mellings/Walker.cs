@@ -345,7 +345,7 @@ namespace Mellings
 			if( MoveDirY == MoveDirection.Down )
 			{
 				MoveDirY = MoveDirection.None;
-				if( z > w )
+				if( z > safeFallHeight )
 				{
 					if( isFloating )
 					{
