@@ -101,10 +101,9 @@ namespace LevelParser
         /// </summary>
         private Size GetSize(string category, string widthKey, string heightKey)
         {
-            Size temp = new Size(
+            return new Size(
                 int.Parse(iniStruct.GetValue(category, widthKey)), 
                 int.Parse(iniStruct.GetValue(category, heightKey)));
-            return temp;
         }
         #endregion
 

@@ -91,7 +91,7 @@ namespace Mellings
 			else if (Column == NumberSpritesCol - 2 && last == NumberSpritesCol - 1)
 				CheckBuilderCollision(MoveDirection.Left);
 			
-			if (this.Column == 0 && ((ColumnChangedEventArgs)e).LastColumn == NumberSpritesCol-1)
+			if (this.Column == 0 && last == NumberSpritesCol-1)
 			{
 				
 				if (MoveDirX == MoveDirection.Right)
@@ -106,7 +106,7 @@ namespace Mellings
 				}
 			}
 			else if 
-				(this.Column ==  NumberSpritesCol-1 && ((ColumnChangedEventArgs)e).LastColumn == 0
+				(this.Column ==  NumberSpritesCol-1 && last == 0
 				&& MoveDirX == MoveDirection.Left)
 			{
 				this.LayBrick();

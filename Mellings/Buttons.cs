@@ -104,7 +104,6 @@ namespace Mellings
 			activeSprite.MoveDirY = MoveDirection.None;
 			sprite.PointLocation = point;
 			activeSprite.PointLocation = point;
-			SurfaceDescription desc = sprite.SpriteTexture.Surface;
 			CreateFont();
 		}
 		/// <summary>
@@ -128,7 +127,6 @@ namespace Mellings
 			activeSprite.MoveDirY = MoveDirection.None;
 			sprite.PointLocation = point;
 			activeSprite.PointLocation = point;
-			SurfaceDescription desc = sprite.SpriteTexture.Surface;
 			CreateFont();
 		}
 		/// <summary>
@@ -152,7 +150,6 @@ namespace Mellings
 			activeSprite.MoveDirY = MoveDirection.None;
 			sprite.PointLocation = point;
 			activeSprite.PointLocation = point;
-			SurfaceDescription desc = sprite.SpriteTexture.Surface;
 			
 			this.displayText = displayText;
 			CreateFont();

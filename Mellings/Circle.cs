@@ -53,7 +53,7 @@ namespace Mellings
 				}
 			}
 			
-			circlePoints = (Point[])((Point[])pointHolder.ToArray(typeof(Point))).Clone();
+			circlePoints = (Point[])pointHolder.ToArray(typeof(Point));
 		}
 		
 		public Point Center

@@ -117,7 +117,6 @@ namespace Mellings
 		protected override void OnColumnChanged(EventArgs e)
 		{
 			base.OnColumnChanged (e);
-			int last = ((ColumnChangedEventArgs)e).LastColumn;
 			
 			if (this.Column == 11)
 				this.MoveDirY = MoveDirection.Down;

@@ -139,8 +139,6 @@ namespace Mellings{
 				ModelManager.Singleton.WorldTransform.Y -= transY;
 				return;
 			}
-			double ratio = (double)this.parent.ScreenSize.Width / (double)this.parent.ScreenSize.Height;
-			int cursorY = e.Y;
 			if (this.levelHandler.RenderRect.Contains(new Point(e.X,e.Y))) {
 				bool gPressed = (bool)this.keysDown[Keys.G];
 				if (e.Button == MouseButtons.Right) {
@@ -171,8 +169,6 @@ namespace Mellings{
 			}
 		}
 		private void parent_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e) {
-			double ratio = (double)this.parent.ScreenSize.Width / (double)this.parent.ScreenSize.Height;
-			int cursorY = e.Y;
 			Point mousePt = new Point(e.X - (int)ModelManager.Singleton.WorldTransform.X, e.Y - (int)ModelManager.Singleton.WorldTransform.Y);
 			this.lastPoint = mousePt;
 			if (e.X > this.parent.ScreenSize.Width - 2) {

@@ -139,8 +139,7 @@ namespace Mellings
 			int newX = (int)(p.X * xRatio);
 			double yRatio = (double)level.LevelHeight / (double)parent.ScreenSize.Height;
 			int newY = (int)(p.Y * yRatio);
-			Point res = new Point(newX, newY);
-			return res;
+			return new Point(newX, newY);
 		}
 		/// <summary>
 		/// Does the same thing as transform point, only since it's a float it doesn't round
@@ -154,8 +153,7 @@ namespace Mellings
 			float newX = (float)(v.X * xRatio);
 			double yRatio = (double)level.LevelHeight / (double)parent.ScreenSize.Height;
 			float newY = (float)(v.Y * yRatio);
-			Vector2 res = new Vector2(newX, newY);
-			return res;	
+			return new Vector2(newX, newY);
 		}
 		public void RainLemmings(double interval)
 		{

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using Microsoft.DirectX.Direct3D;
 using Microsoft.DirectX;
 
@@ -288,7 +287,6 @@ namespace Mellings
 		protected override void OnDraw( EventArgs e )
 		{
 			sprite.Begin( SpriteFlags.AlphaBlend );
-			Device device = Device;
 			if( tex != null )
 			{
 				lock( tex )
@@ -301,7 +299,6 @@ namespace Mellings
 						new Vector3( Location.X + fixFallingDisplay + WorldTransform.X + xPixelOffset,Location.Y + WorldTransform.Y + fixHeightDiff + yPixelOffset, 0 ), Color.White );
 				}
 			}
-			NumberFormatInfo info = new NumberFormatInfo();
 			sprite.End();
 			if( isExploding )
 			{
@@ -670,8 +667,7 @@ namespace Mellings
 			switch( type )
 			{
 				case LemmingType.Digger:
-					Digger d = new Digger( this, t );
-					return d;
+					return new Digger( this, t );
 				case LemmingType.Plower:
 					t = new SpriteTexture( Device, Mellings.SpriteTexture.BasherPath, new Size( 480, 48 ));
 					if( MoveDirX == MoveDirection.Left )
@@ -680,8 +676,7 @@ namespace Mellings
 						t.Dispose();
 						t = temp;
 					}
-					Plower p = new Plower( this, t, 1, 15, new Size( 32, 39 ), new Size( 32, 50 ), 4 );
-					return p;
+					return new Plower( this, t, 1, 15, new Size( 32, 39 ), new Size( 32, 50 ), 4 );
 				case LemmingType.Walker:
 					System.Console.WriteLine("CHANGE TO WALKER");
 					t = Walker.Texture;
@@ -689,23 +684,17 @@ namespace Mellings
 					{
 						t = Walker.FlippedTexture;
 					}
-					Walker w = new Walker( this, t, 1, 20, new Size(32,39));
-					return w;
+					return new Walker( this, t, 1, 20, new Size(32,39));
 				case LemmingType.Ocra:
-					Ocra o = new Ocra( this,t );
-					return o;
+					return new Ocra( this,t );
 				case LemmingType.Stopper:
-					Stopper s = new Stopper( this, t );
-					return s;
+					return new Stopper( this, t );
 				case LemmingType.Floater:
-					Floater f = new Floater( this, t );
-					return f;
+					return new Floater( this, t );
 				case LemmingType.Ovater:
-					Ovater ov = new Ovater( this, t );
-					return ov;
+					return new Ovater( this, t );
 				case LemmingType.Builder:
-					Builder b = new Builder( this, t );
-					return b;
+					return new Builder( this, t );
 				case LemmingType.Flame:
 				default:
 					return null;

@@ -516,7 +516,7 @@ namespace Mellings
 		private void HandleDeath(object sender, DieEventArgs e)
 		{
 			Melling m = (Melling)sender;
-			RemoveSprites((Melling)sender);
+			RemoveSprites(m);
 
 			if(e.DeathBy == DeathBy.Falling)
 			{
@@ -529,7 +529,7 @@ namespace Mellings
 			}
 			if(e.DeathBy == DeathBy.ToWalker)
 			{
-				Melling walker = (Melling)m.ToLemmingType(LemmingType.Walker);
+				Melling walker = m.ToLemmingType(LemmingType.Walker);
 				walker.FallHeight = m.FallHeight;
 				AddSprites(false, walker);
 				if(m is Builder)
@@ -542,10 +542,10 @@ namespace Mellings
 
 				// check and change the collision map
 				CollisionDetector.Singleton.CollisionChanger.Contact(
-					new Circle(m.Rectangle));
+					circle);
 
-				Particle.Explosion(400, (float)m.Location.X + 
-					(float)0.5 * m.Rectangle.Width, (float)m.Location.Y + (float)0.5 * m.Rectangle.Height, 150, Particle.MellingColor, (float)1.0, this.device);
+				Particle.Explosion(400, m.Location.X + 
+					0.5f * m.Rectangle.Width, m.Location.Y + 0.5f * m.Rectangle.Height, 150, Particle.MellingColor, 1.0f, this.device);
 				
 				
 			}

@@ -71,7 +71,7 @@ namespace Mellings
 			get
 			{
 				Rectangle r = this.Rectangle;
-				return new Rectangle(new Point(r.X + (int)(r.Width/2), r.Y),
+				return new Rectangle(new Point(r.X + r.Width/2, r.Y),
 					new Size(1, r.Height));
 			}
 		}

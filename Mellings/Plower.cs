@@ -111,7 +111,7 @@ namespace Mellings
 			} 
 			else
 			{
-				e.NewLocation = new Vector2(e.NewLocation.X, (float)(checkedPoint.Y - RenderSize.Height));
+				e.NewLocation = new Vector2(e.NewLocation.X, checkedPoint.Y - RenderSize.Height);
 				MoveDirY = MoveDirection.None;
 			}
 			return false;

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Collections;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -161,7 +160,7 @@ namespace Mellings
 		public static Walker Create( Point p, Device device )
 		{
 			Walker newWalker = new Walker( Texture, device, 1, 20, new Size( 32, 39 ), ModelManager.Singleton.WorldTransform ); 
-			newWalker.Location = new Vector2( (float)p.X, (float) p.Y );
+			newWalker.Location = new Vector2( p.X, p.Y );
 			return newWalker;
 		}
 
@@ -244,7 +243,7 @@ namespace Mellings
         {
             if( MoveDirX != MoveDirection.None )
             {
-				if( c.CheckCollisionHorizontal( ( Melling )this, e.NewLocation ) )
+				if( c.CheckCollisionHorizontal( this, e.NewLocation ) )
 				{
 					if( trace )
 					{
@@ -415,7 +414,7 @@ namespace Mellings
         /// <param name="e"></param>
         protected void HandleVerCollDetection( CollisionDetector c, int maxPixelSlope, MovingEventArgs e )
         {
-            if ( c.CheckCollisionVertical( ( Melling )this, e.NewLocation ) )
+            if ( c.CheckCollisionVertical( this, e.NewLocation ) )
 			{
 				if( trace )
 				{
@@ -467,7 +466,6 @@ namespace Mellings
 		protected override void OnDraw( EventArgs e )
 		{
 			sprite.Begin( SpriteFlags.AlphaBlend );
-			Device device = Device;
 			if( tex != null )
 			{
 				lock( tex )
@@ -482,7 +480,6 @@ namespace Mellings
 						Location.Y + WorldTransform.Y + fixHeightDiff + YPixelOffset, 0 ), Color.White );
 				}
 			}
-			NumberFormatInfo info = new NumberFormatInfo();
 			sprite.End();
 			ModelManager mm = ModelManager.Singleton;
 			if( IsExploding )
