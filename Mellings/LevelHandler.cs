@@ -266,9 +266,9 @@ namespace Mellings
 
 			Transform t = ModelManager.Singleton.WorldTransform;
 			t.MaxX = 0;
-			t.MinX = -(level.LevelWidth - 800);
+			t.MinX = -(level.LevelWidth - RenderArea.Width);
 			t.MaxY = 0;
-			t.MinY = -(level.LevelHeight - 500);
+			t.MinY = -(level.LevelHeight - RenderArea.Height);
 
 			if(currentLevel == 2)
 				t.X = -350;

@@ -52,7 +52,7 @@ namespace Mellings
 			creditsRect = new Rectangle(50, 235, width, height);
 			pwRect = new Rectangle(50, 285, width, height);
 			quitRect = new Rectangle(50, 335, width, height);
-			splashBackground = new UnanimatedSprite(SpriteTexture.FilePath + "splash.tga", device, new Size(800, 600), new Transform());
+			splashBackground = new UnanimatedSprite(SpriteTexture.FilePath + "splash.tga", device, parent.ScreenSize, new Transform());
 			creditsFont = new Microsoft.DirectX.Direct3D.Font(device, new System.Drawing.Font("Arial", 14));
 			pwFont = new Microsoft.DirectX.Direct3D.Font(device, new System.Drawing.Font("Arial", 12, FontStyle.Bold));
 			cursor = new LemCursor(parent, device);
