@@ -304,11 +304,11 @@ namespace Mellings
 					Vector2 v = TransformVector(a.Location);
 					Point p = new Point((int)v.X, (int)v.Y);
 					System.Drawing.Rectangle rect = new System.Drawing.Rectangle(p, a.Size);
-					OneWayObject oneWay = new OneWayObject(device, rect, d);
+					new OneWayObject(device, rect, d);
 				}
 				else
 				{
-					OneWayObject oneWay = new OneWayObject(device, a.TexturePath, a.Size, TransformVector(a.Location), d);
+					new OneWayObject(device, a.TexturePath, a.Size, TransformVector(a.Location), d);
 				}
 			}
 			LevelParser.MellingLevel.Hazard[] hazards = level.Hazards;
